@@ -1,0 +1,12 @@
+namespace Plugin.App.Enums
+{
+    /// <summary>
+    /// State of the guest QR view: waiting, paid or cancelled.
+    /// </summary>
+    public enum GuestQrViewState
+    {
+        Wait,
+        Paid,
+        Cancel
+    }
+}
