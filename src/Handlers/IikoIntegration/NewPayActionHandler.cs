@@ -7,7 +7,6 @@ using Plugin.App.Interfaces;
 using Plugin.App.Models;
 using Plugin.App.Wpf.ViewModels.Windows;
 using Plugin.Sdk.Attributes;
-using Plugin.Sdk.Enums;
 using Plugin.Sdk.Services;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;

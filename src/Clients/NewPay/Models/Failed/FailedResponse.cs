@@ -1,0 +1,3 @@
+namespace Clients.NewPay.Models.Failed;
+
+public record struct FailedResponse(string Error);

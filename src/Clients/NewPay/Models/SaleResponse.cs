@@ -1,0 +1,3 @@
+namespace Clients.NewPay.Models;
+
+public record struct SaleResponse(string SaleToken, string Qr, PayStatus Status);

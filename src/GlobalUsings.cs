@@ -1,0 +1,16 @@
+global using System.IO;
+global using System.Windows.Input;
+global using Clients.NewPay;
+global using Plugin.App.Enums;
+global using Plugin.App.Handlers.PymentProcessors;
+global using Plugin.App.Interfaces;
+global using Plugin.App.Models;
+global using Plugin.App.Services;
+global using Plugin.App.Wpf.ViewModels.Windows;
+global using Plugin.Sdk.Services;
+global using Plugin.Sdk.Wpf.Dialogs.Diagnostics.Enums;
+global using Plugin.Sdk.Wpf.Dialogs.Diagnostics.Models;
+global using Plugin.Sdk.Wpf.Interfaces;
+global using Plugin.Sdk.Wpf;
+global using Resto.Front.Api.Data.Orders;
+global using Resto.Front.Api.UI;

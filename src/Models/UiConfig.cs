@@ -1,0 +1,6 @@
+namespace Plugin.App.Models;
+
+public class UiConfig
+{
+    public bool EnableSpeechTemplate { get; set; }
+}

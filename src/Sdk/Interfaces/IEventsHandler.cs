@@ -1,0 +1,3 @@
+namespace Plugin.Sdk.Interfaces;
+
+public interface IEventsHandler : IDisposable;

@@ -1,0 +1,7 @@
+namespace Plugin.Sdk.Wpf.Dialogs.Diagnostics.Enums;
+
+public enum DiagnosticsStatus
+{
+    Ok,
+    Error
+}

@@ -1,0 +1,6 @@
+namespace Plugin.Sdk.Wpf.Interfaces;
+
+public interface IDialogService
+{
+    void ShowDiagnostics(string title, string description, string buttonTitle, Func<IEnumerable<DiagnosticItem>> getItems);
+}

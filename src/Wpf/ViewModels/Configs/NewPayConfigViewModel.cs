@@ -1,0 +1,3 @@
+namespace Plugin.App.Wpf.ViewModels.Configs;
+
+public class NewPayConfigViewModel(BaseConfigurationService<NewPayConfig> configurationService) : ConfigurationViewModel<NewPayConfig>(configurationService);

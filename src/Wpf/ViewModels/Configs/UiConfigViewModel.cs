@@ -1,0 +1,3 @@
+namespace Plugin.App.Wpf.ViewModels.Configs;
+
+public class UiConfigViewModel(BaseConfigurationService<UiConfig> configurationService) : ConfigurationViewModel<UiConfig>(configurationService);
