@@ -24,6 +24,7 @@ public sealed class NewPayPlugin : IFrontPlugin
         }
         catch (ReflectionTypeLoadException e)
         {
+            // Where WPF is missing, the window classes do not load.
             types = e.Types;
         }
 

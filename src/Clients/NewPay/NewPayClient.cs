@@ -13,7 +13,7 @@ public class NewPayClient(BaseConfigurationService<NewPayConfig> configurationSe
 
     public SaleResponse GetSale(string saleToken, bool force) => Send($"sales/{saleToken}?force={(force ? "true" : "false")}");
 
-    public SaleResponse CancelSale(string saleToken) => Send($"sales/{saleToken}/cancel", "");
+    public SaleResponse CancelSale(string saleToken) => Send($"sales/{saleToken}/cancel", new { });
 
     public void Ping() => Send("ping");
 

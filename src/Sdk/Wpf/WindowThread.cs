@@ -18,6 +18,7 @@ public static class WindowThread
                 ((IComponentConnector)window).InitializeComponent();
                 window.DataContext = dataContext;
                 window.SizeToContent = SizeToContent.WidthAndHeight;
+                ((FrameworkElement)window.Content).Margin = new Thickness(10);
                 if (dataContext is ViewModel viewModel)
                     viewModel.Close = () => window.Dispatcher.BeginInvoke(new Action(window.Close));
                 if (!modal)
