@@ -28,7 +28,7 @@ public sealed class NewPayServer
                 }
                 catch (Exception)
                 {
-                    // A client that went away.
+                    // The listener was closed, or the request was not JSON.
                 }
         }) { IsBackground = true }.Start();
     }
