@@ -2,7 +2,7 @@ global using System.IO;
 global using System.Windows.Input;
 global using Clients.NewPay;
 global using Plugin.App.Enums;
-global using Plugin.App.Handlers.PymentProcessors;
+global using Plugin.App.Handlers.PaymentProcessors;
 global using Plugin.App.Interfaces;
 global using Plugin.App.Models;
 global using Plugin.App.Services;

@@ -19,7 +19,7 @@ using Resto.Front.Api.Extensions;
 using Resto.Front.Api.UI;
 using ILogger = Serilog.ILogger;
 
-namespace Plugin.App.Handlers.PymentProcessors
+namespace Plugin.App.Handlers.PaymentProcessors
 {
     /// <summary>
     ///     Платежная система NewPay
