@@ -48,7 +48,7 @@ namespace Plugin.App.Handlers.IikoIntegration
             _subscription = new CompositeDisposable();
             // The menu callback takes (IViewManager, IReceiptPrinter), which binds to the overload
             // that always shows the dialog.
-            _subscription.Add(_operationService.AddButtonToPluginsMenu($"NewPay: Диагностика", ShowDiagnostics));
+            _subscription.Add(_operationService.AddButtonToPluginsMenu("NewPay: Диагностика", ShowDiagnostics));
             // Session opening supplies (IReceiptPrinter, IViewManager); the reversed tuple order
             // picks the overload that shows the dialog only on errors. Reordering either tuple
             // changes which handler runs.

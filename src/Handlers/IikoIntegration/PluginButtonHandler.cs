@@ -38,6 +38,8 @@ namespace Plugin.App.Handlers.IikoIntegration
             _subscription.Add(_operationService.AddButtonToPluginsMenu("NewPay: Настройка", ShowConfiguration));
         }
 
+        #endregion
+
         private void ShowUiConfigurator((IViewManager, IReceiptPrinter) arg)
         {
             try
@@ -51,8 +53,6 @@ namespace Plugin.App.Handlers.IikoIntegration
                 _logger.Error(e, e.Message);
             }
         }
-
-        #endregion
 
         private void ShowConfiguration((IViewManager, IReceiptPrinter) arg)
         {
